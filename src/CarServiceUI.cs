@@ -104,6 +104,7 @@ public class CarServiceUI : TuningBehaviour {
             engine.ui.button.gameObject.SetActive(car.config.engine);
             suspension.ui.button.gameObject.SetActive(car.config.suspension);
             brakes.ui.button.gameObject.SetActive(car.config.brakes);
+            doors.ui.button.gameObject.SetActive(car.config.doors);
 
 
             UpdateCategories();
@@ -156,11 +157,12 @@ public class CarServiceUI : TuningBehaviour {
         isEnabled = engine.ui.button.interactable        = isEnabled;
         isEnabled = suspension.ui.button.interactable    = isEnabled;
         isEnabled = brakes.ui.button.interactable        = isEnabled;
+        isEnabled = doors.ui.button.interactable         = isEnabled;
 
         repair.ui.button.gameObject.SetActive(service.CarNeedsRepair);
-        // Runs after the chain, so wheel colour depends only on the current wheel being colorable,
-        // even when repair is needed.
-        wheelsColor.ui.button.interactable = service.car.config.wheelConfigs[service.car.currentState.Wheel].colorable;
+        // Runs after the chain: wheel colour is open only while the chain allows it and the current
+        // wheel is colorable.
+        wheelsColor.ui.button.interactable = isEnabled && service.car.config.wheelConfigs[service.car.currentState.Wheel].colorable;
     }
 
     public void UpdateColorsUI() {

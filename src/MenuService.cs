@@ -243,6 +243,7 @@ public class MenuService : TuningBehaviour
 	private void OnChangedApplied()
 	{
 		car.Save();
+		onChangesApplied.Invoke();
 		// Marks the option unlocked so a later Apply on it saves without a new charge or ad.
 		selectedConfig.Unlocked = true;
 		selectedConfig = null;
