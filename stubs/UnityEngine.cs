@@ -412,11 +412,6 @@ namespace UnityEngine
 		{
 			return new LayerMask { value = value };
 		}
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.value;
-		}
 	}
 
 	public static class Time
