@@ -207,8 +207,8 @@ public class ExampleScene : IDisposable
 		category.useRotation = rotatingCategories.Contains(name);
 		category.cameraPos = Make(name + " view", service).transform;
 		View(category.cameraPos, place, 15, 30 * index);
-		var panel = Make(name + " panel", canvas);
-		category.ui = panel.AddComponent<CarServiceCategoryUI>();
+		category.ui = Make(name + " ui", canvas).AddComponent<CarServiceCategoryUI>();
+		var panel = Make(name + " panel", category.ui.transform);
 		category.ui.ui = panel.AddComponent<GUIGroup>();
 		category.ui.onUpdateCategory = new UnityEvent();
 		var main = category.ui.main = (RectTransform)Make("main", panel.transform, typeof(RectTransform)).transform;

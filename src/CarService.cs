@@ -98,7 +98,7 @@ public class CarService : TuningBehaviour
 		{
 			// Every category panel starts hidden; UpdateCategories later shows only the active
 			// one.
-			category.ui.gameObject.SetActive(false);
+			category.ui.SetVisible(false);
 		}
 		// The garage camera stays off until EnterService turns it on.
 		camTransform.gameObject.SetActive(false);

@@ -376,9 +376,10 @@ public class CarServiceMenuUI : TuningBehaviour {
                 int index = i;
                 button.button.onClick.AddListener(() => {
                     // The unlock counter only advances once changes are applied, and only if the
-                    // clicked tier was the next one. Each click adds another listener until Show,
-                    // Hide or exit clears them; the index check keeps repeats from advancing
-                    // twice.
+                    // clicked tier was the next one. Each click replaces the listener of an earlier
+                    // click, so only the tier last picked can unlock; the index check keeps repeat
+                    // applies from advancing twice.
+                    service.onChangesApplied.RemoveAllListeners();
                     service.onChangesApplied.AddListener(() => {
                         if(index == unlockedValue) {
                             unlockedValue++;

@@ -327,7 +327,9 @@ public class CarServiceUI : TuningBehaviour {
                 button.button.onClick.AddListener(() => {
                     // The unlock count rises only when changes are applied and only for the next
                     // tier; the captured unlockedValue keeps repeat applies from advancing it
-                    // twice.
+                    // twice. A new click drops the listener of an earlier click, so only the tier
+                    // last picked can unlock.
+                    service.onChangesApplied.RemoveAllListeners();
                     service.onChangesApplied.AddListener(() => {
                         if(index == unlockedValue) {
                             unlockedValue++;

@@ -61,7 +61,7 @@ public class MenuService : TuningBehaviour
 		categories = GetComponentsInChildren<CarServiceCategory>(true);
 		foreach (var category in categories)
 		{
-			category.ui.gameObject.SetActive(false);
+			category.ui.SetVisible(false);
 		}
 		PassBehaviour = null;
 	}

@@ -57,6 +57,7 @@ public sealed class ServiceTests : IDisposable
 		Assert.False(s.hood.IsOpened);
 		Assert.False(s.door.IsOpened);
 		Assert.Same(s.categories["repair"], s.ActiveCategory);
+		Assert.True(s.categories["repair"].ui.ui.gameObject.activeInHierarchy);
 		Assert.Equal(450, s.garage.ApplyCost);
 	}
 
@@ -111,6 +112,14 @@ public sealed class ServiceTests : IDisposable
 		{
 			s.Command("repair");
 		}
+		s.Command("category engine");
+		Assert.False(Option("engine", 2).interactable);
+
+		// Picking the next tier, then a lower one, and applying that unlocks nothing.
+		s.Command("option 1");
+		s.Command("option 0");
+		s.Command("apply");
+		s.Command("back");
 		s.Command("category engine");
 		Assert.False(Option("engine", 2).interactable);
 
