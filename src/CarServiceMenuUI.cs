@@ -248,7 +248,7 @@ public class CarServiceMenuUI : TuningBehaviour {
         }
     }
 
-    #region УстТанозка Параметров
+    #region Установка параметров
     public override void SetRearClirrens(float clirrens) {
         base.SetRearClirrens(clirrens);
         UpdateServiceButton();
