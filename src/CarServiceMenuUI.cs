@@ -275,7 +275,7 @@ public class CarServiceMenuUI : TuningBehaviour {
     /// Reuses the button children already in the container: the first configs.Length are filled and
     /// the rest hidden; configs beyond the button count are never shown.
     /// </summary>
-    private void CreateBaseConfigs(RectTransform container, BaseConfig[] configs, IntDelegate clickDelegate, int selectedIndex = -1, int currentIndex = -1) {
+    private void CreateBaseConfigs(RectTransform container, BaseConfig[] configs, IntDelegate clickDelegate, int currentIndex = -1, int savedIndex = -1) {
         ServiceButton[] buttons = container.GetComponentsInChildren<ServiceButton>(true);
 
         for(int i = 0; i < buttons.Length; i++) {
@@ -297,12 +297,11 @@ public class CarServiceMenuUI : TuningBehaviour {
 
                 button.money.text.text = config.price.ToString();
 
-                // selectedIndex gets currentButttonColor and currentIndex gets
-                // selectedButtonColor; callers pass current state first, saved state second, so
-                // the names are swapped relative to colours.
-                if(i == selectedIndex) {
+                // The current state gets currentButttonColor and the saved state
+                // selectedButtonColor.
+                if(i == currentIndex) {
                     button.button.targetGraphic.color = currentButttonColor;
-                } else if(i == currentIndex) {
+                } else if(i == savedIndex) {
                     button.button.targetGraphic.color = selectedButtonColor;
                 } else {
                     button.button.targetGraphic.color = defaultButtonColor;
@@ -330,7 +329,7 @@ public class CarServiceMenuUI : TuningBehaviour {
     /// Sequential tiers: tiers below the stored count are unlocked, the one at the count can be
     /// bought next, later ones are dimmed and disabled.
     /// </summary>
-    private void CreateStepConfig(RectTransform container, BaseConfig[] configs, string prefsTag, IntDelegate clickDelegate, int selectedIndex = -1, int currentIndex = -1) {
+    private void CreateStepConfig(RectTransform container, BaseConfig[] configs, string prefsTag, IntDelegate clickDelegate, int currentIndex = -1, int savedIndex = -1) {
         ServiceButton[] buttons = container.GetComponentsInChildren<ServiceButton>(true);
 
         // Defaults to 1, so tier 0 is unlocked and tier 1 is next on first run. Example: stored 3
@@ -362,9 +361,9 @@ public class CarServiceMenuUI : TuningBehaviour {
 
                 button.money.text.text = config.price.ToString();
 
-                if(i == selectedIndex) {
+                if(i == currentIndex) {
                     button.button.targetGraphic.color = currentButttonColor;
-                } else if(i == currentIndex) {
+                } else if(i == savedIndex) {
                     button.button.targetGraphic.color = selectedButtonColor;
                 } else {
                     button.button.targetGraphic.color = defaultButtonColor;

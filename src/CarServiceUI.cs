@@ -239,7 +239,7 @@ public class CarServiceUI : TuningBehaviour {
     /// Same reuse of child buttons as the step builder: extra buttons hide, configs beyond the
     /// button count are not shown.
     /// </summary>
-    private void CreateBaseConfigs(RectTransform container, BaseConfig[] configs, IntDelegate clickDelegate, int selectedIndex = -1, int currentIndex = -1) {
+    private void CreateBaseConfigs(RectTransform container, BaseConfig[] configs, IntDelegate clickDelegate, int currentIndex = -1, int savedIndex = -1) {
         ServiceButton[] buttons = container.GetComponentsInChildren<ServiceButton>(true);
 
         for(int i = 0; i < buttons.Length; i++) {
@@ -262,9 +262,9 @@ public class CarServiceUI : TuningBehaviour {
 
                 // The current state gets currentButttonColor and the saved state
                 // selectedButtonColor, as the callers pass them.
-                if(i == selectedIndex) {
+                if(i == currentIndex) {
                     button.button.targetGraphic.color = currentButttonColor;
-                } else if(i == currentIndex) {
+                } else if(i == savedIndex) {
                     button.button.targetGraphic.color = selectedButtonColor;
                 } else {
                     button.button.targetGraphic.color = defaultButtonColor;
@@ -283,7 +283,7 @@ public class CarServiceUI : TuningBehaviour {
         }
     }
 
-    private void CreateStepConfig(RectTransform container, BaseConfig[] configs, string prefsTag, IntDelegate clickDelegate, int selectedIndex = -1, int currentIndex = -1) {
+    private void CreateStepConfig(RectTransform container, BaseConfig[] configs, string prefsTag, IntDelegate clickDelegate, int currentIndex = -1, int savedIndex = -1) {
         ServiceButton[] buttons = container.GetComponentsInChildren<ServiceButton>(true);
 
         // Defaults to 1 so tier 0 is owned and tier 1 is buyable on first run.
@@ -312,9 +312,9 @@ public class CarServiceUI : TuningBehaviour {
 
                 button.money.text.text = config.price.ToString();
 
-                if(i == selectedIndex) {
+                if(i == currentIndex) {
                     button.button.targetGraphic.color = currentButttonColor;
-                } else if(i == currentIndex) {
+                } else if(i == savedIndex) {
                     button.button.targetGraphic.color = selectedButtonColor;
                 } else {
                     button.button.targetGraphic.color = defaultButtonColor;
